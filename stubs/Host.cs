@@ -142,8 +142,11 @@ namespace Android.App
 
         public T FindViewById<T>(int id) => (T)views[id];
 
-        public string GetString(int resId) =>
-            Xml("values", "strings").Root.Elements().First(e => (string)e.Attribute("name") == ResourceName("String", resId)).Value;
+        public string GetString(int resId)
+        {
+            var name = ResourceName("String", resId);
+            return Xml("values", "strings").Root.Elements().First(e => (string)e.Attribute("name") == name).Value;
+        }
 
         public void Finish()
         {

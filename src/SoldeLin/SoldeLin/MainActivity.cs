@@ -18,8 +18,8 @@ namespace SoldeLin
     [Activity(Label = "@string/app_name", Theme = "@style/AppTheme", MainLauncher = true, Icon = "@drawable/ic_launcher_round")]
     public class MainActivity : AppCompatActivity
     {
-        global::Android.Gms.Ads.AdView mAdView;
-        global::Android.Gms.Ads.InterstitialAd mInterstitialAd;
+        Android.Gms.Ads.AdView mAdView;
+        Android.Gms.Ads.InterstitialAd mInterstitialAd;
 
         protected override void OnResume()
         {
@@ -31,8 +31,8 @@ namespace SoldeLin
                     Toast.MakeText(this, "تأكد من الاتصال بالانترنت", ToastLength.Short).Show();
                     Finish();
                 }
-                mAdView = FindViewById<global::Android.Gms.Ads.AdView>(Resource.Id.adView);
-                var adRequest = new global::Android.Gms.Ads.AdRequest.Builder().Build();
+                mAdView = FindViewById<Android.Gms.Ads.AdView>(Resource.Id.adView);
+                var adRequest = new Android.Gms.Ads.AdRequest.Builder().Build();
                 mAdView.LoadAd(adRequest);
             }
             catch (System.Exception)
@@ -54,7 +54,7 @@ namespace SoldeLin
             }
         }
 
-        private global::Android.Webkit.WebView webview;
+        private Android.Webkit.WebView webview;
 
         public override bool OnKeyDown([GeneratedEnum] Keycode keyCode, KeyEvent e)
         {
@@ -84,9 +84,9 @@ namespace SoldeLin
                 actionBar.Hide();
                 try
                 {
-                    mInterstitialAd = new global::Android.Gms.Ads.InterstitialAd(this);
+                    mInterstitialAd = new Android.Gms.Ads.InterstitialAd(this);
                     mInterstitialAd.AdUnitId = GetString(Resource.String.adsinterstitial);
-                    var adRequest = new global::Android.Gms.Ads.AdRequest.Builder().Build();
+                    var adRequest = new Android.Gms.Ads.AdRequest.Builder().Build();
                     mInterstitialAd.LoadAd(adRequest);
                 }
                 catch

@@ -80,8 +80,7 @@ namespace SoldeLin
             {
                 base.OnCreate(savedInstanceState);
                 SetContentView(Resource.Layout.activity_main);
-                var actionBar = SupportActionBar;
-                actionBar.Hide();
+                SupportActionBar.Hide();
                 try
                 {
                     mInterstitialAd = new Android.Gms.Ads.InterstitialAd(this);

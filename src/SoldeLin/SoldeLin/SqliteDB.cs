@@ -88,8 +88,7 @@ namespace SoldeLin
 
             using (var conn = new SQLiteConnection(dbPath))
             {
-                var s = conn.Query<Web>("SELECT * FROM Web");
-                return s;
+                return conn.Query<Web>("SELECT * FROM Web");
 
             }
 
@@ -103,7 +102,7 @@ namespace SoldeLin
             {
                 using (var conn = new SQLiteConnection(dbPath))
                 {
-                    var s = conn.Query<Web>("delete  FROM Web");
+                    conn.Query<Web>("delete  FROM Web");
                 }
             }
             catch (Exception e) { }

@@ -102,14 +102,14 @@ namespace SoldeLin
                 webview.Settings.AllowContentAccess = true;
 
                 var sqldb = new SqliteDB();
-                var c = sqldb.selectAll().FirstOrDefault();
-                if (c == null || !IsSiteUrl(c.URL))
+                var savedPage = sqldb.selectAll().FirstOrDefault();
+                if (savedPage == null || !IsSiteUrl(savedPage.URL))
                 {
                     webview.LoadUrl("https://m.soldelin.example/en");
                 }
                 else
                 {
-                    webview.LoadUrl(c.URL);
+                    webview.LoadUrl(savedPage.URL);
                 }
 
                 webview.SetDownloadListener(new downloadListener(this));
@@ -156,12 +156,12 @@ namespace SoldeLin
                     Console.WriteLine(url);
                     if (url.IndexOf("/translations.json") > -1 && url.IndexOf("locales") > -1)
                     {
-                        var u = url.Remove(url.IndexOf("/translations.json")).Replace("/locales", "");
-                        if (IsSiteUrl(u))
+                        var languagePage = url.Remove(url.IndexOf("/translations.json")).Replace("/locales", "");
+                        if (IsSiteUrl(languagePage))
                         {
                             var sqldb = new SqliteDB();
                             sqldb.deleteAll();
-                            sqldb.Insert(u);
+                            sqldb.Insert(languagePage);
                         }
                     }
                     if (url.IndexOf("arabic") > -1)

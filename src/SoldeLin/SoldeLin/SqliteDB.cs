@@ -64,9 +64,9 @@ namespace SoldeLin
 
                 using (var conn = new SQLiteConnection(dbPath))
                 {
-                    var s = conn.Query<Web>("SELECT * FROM Web WHERE URL = ? ", url);
+                    var rows = conn.Query<Web>("SELECT * FROM Web WHERE URL = ? ", url);
 
-                    foreach (var row in s)
+                    foreach (var row in rows)
                     {
                         Result += row.URL;
                     }
